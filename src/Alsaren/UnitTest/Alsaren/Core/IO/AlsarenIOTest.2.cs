@@ -31,8 +31,8 @@ For example, many mock object frameworks allow the developer to check the order 
 mock object methods were invoked by the real object being tested; subsequent refactoring of the code that is 
 being tested could therefore cause the test to fail even though all mocked object methods still obey the contract 
 of the previous implementation. ")]
-        [DataRow(null, new string[] { @"test string" })]
-        [DataRow("", new string[] { @"test string" })]
+        [DataRow(null, new object[] { @"test string" })]
+        [DataRow("", new object[] { @"test string" })]
         public void FileWriteAllTextTest( string path, string contents )
         {
             if (path == null) {

@@ -476,7 +476,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         /// <param name="fullPath">完整路徑</param>
         /// <param name="fullRoot">根路徑</param>
         /// <returns>修剪的結果</returns>
-        private static string TrimRoot(string fullPath, string fullRoot)
+        private string TrimRoot(string fullPath, string fullRoot)
         {
             // Starts from the untouched path so that a path not under the root is returned as is.
             string answer = fullPath;

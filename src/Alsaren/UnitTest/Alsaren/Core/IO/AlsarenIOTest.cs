@@ -7,17 +7,15 @@ using Alsaren.Infrastructure;
 namespace Alsaren.UnitTest.Alsaren.Core.IO
 {
   [TestClass]
-  public class AlsarenIOTest
+  public partial class AlsarenIOTest
   {
     /// <summary>
-    /// Each test class sets Shipped before calling InitializePath; Path.Combine throws
-    /// ArgumentNullException if it is still null there.
+    /// Set by InitializePath from ServiceManager.RootPath and Shipped (declared in AlsarenIOTest.10.cs).
     /// </summary>
     protected static string EtcPath;
     protected static string RootPath;
     protected static string ExpectedResultRootPath;
     protected static IAlsarenIOProvider IoProvider;
-    protected static string Shipped;
 
     /// <summary>
     /// Copies the source tree into dest. Throws ArgumentException if source is missing, and fails
