@@ -51,7 +51,15 @@ namespace Zalrezo.MainMonitor.Zip
             {
                 serviceProvider = new DESCryptoServiceProvider();
                 decryptor = serviceProvider.CreateDecryptor(this._key, this._seeds);
-                return new CryptoStream(stream, decryptor, CryptoStreamMode.Read);
+                // Decrypted whole into memory, like Encrypt, so the result can seek and tell its
+                // length; the source stream is closed.
+                var decryptedStream = new MemoryStream();
+                using (var cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
+                {
+                    cryptoStream.CopyTo(decryptedStream);
+                }
+                decryptedStream.Position = 0;
+                return decryptedStream;
             }
             catch (Exception ex)
             {

@@ -444,7 +444,7 @@ namespace Zalrezo.MainMonitor.Zip
         {
             VerifyParameter(path);
             if (TryGetMapItem(path, false, out var context))
-                return context.ZipMapItem.ZipReader.GetFileStream(context.InternalPath);
+                return context.ZipMapItem.ZipReader.GetFileStream(context.InternalPath) ?? throw new FileNotFoundException(path);
             throw new FileNotFoundException(path);
         }
 

@@ -28,10 +28,10 @@ namespace Zalrezo.MainMonitor.Zip
         internal static string PathToInternalPath(string fullPath, string fullRoot, bool isDirectory)
         {
             var relative = TrimRoot(fullPath, fullRoot);
-            var fixedPath = relative.Replace(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
+            var fixedPath = relative.Replace(System.IO.Path.DirectorySeparatorChar, '/').Replace(System.IO.Path.AltDirectorySeparatorChar, '/');
             if (isDirectory)
             {
-                fixedPath += System.IO.Path.AltDirectorySeparatorChar;
+                fixedPath += '/';
             }
             return fixedPath;
         }
@@ -50,8 +50,7 @@ namespace Zalrezo.MainMonitor.Zip
 
         internal static string InternalPathToPath(string fullRoot, string internalPath)
         {
-            var fixedInternalPath = internalPath.Replace(System.IO.Path.AltDirectorySeparatorChar,
-                System.IO.Path.DirectorySeparatorChar);
+            var fixedInternalPath = internalPath.Replace('/', System.IO.Path.DirectorySeparatorChar);
             var full = System.IO.Path.Combine(fullRoot, fixedInternalPath);
             var trimEnded = full.TrimEnd(System.IO.Path.DirectorySeparatorChar);
             return trimEnded;

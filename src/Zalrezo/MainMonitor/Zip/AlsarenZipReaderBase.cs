@@ -42,10 +42,10 @@ namespace Zalrezo.MainMonitor.Zip
             string fixedName = name;
             if (isDirectory)
             {
-                fixedName = fixedName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar);
+                fixedName = fixedName.TrimEnd('/');
             }
 
-            int endIdx = fixedName.LastIndexOf(System.IO.Path.AltDirectorySeparatorChar);
+            int endIdx = fixedName.LastIndexOf('/');
 
             if (endIdx == -1)
             {
@@ -109,7 +109,7 @@ namespace Zalrezo.MainMonitor.Zip
         private void FillByDirectory(List<string> entryNames, string internalPath, bool containDirectory, bool containFile)
         {
             int directoryIdx;
-            if (_directoryMap.TryGetValue(internalPath.ToLower(), out directoryIdx))
+            if (!string.IsNullOrEmpty(internalPath) && _directoryMap.TryGetValue(internalPath.ToLower(), out directoryIdx))
             {
                 List<string> directoryNames = new List<string>();
                 List<string> fileNames = new List<string>();
@@ -138,17 +138,13 @@ namespace Zalrezo.MainMonitor.Zip
                     FillByDirectory(entryNames, directoryName, containDirectory, containFile);
                 }
             }
-            else
-            {
-                throw new DirectoryNotFoundException(internalPath);
-            }
         }
 
         private string[] GetEntryNamesTopDirectoryOnly(string internalPath, bool containDirectory, bool containFile)
         {
             List<string> entryNames = new List<string>();
             int directoryIdx;
-            if (_directoryMap.TryGetValue(internalPath.ToLower(), out directoryIdx))
+            if (!string.IsNullOrEmpty(internalPath) && _directoryMap.TryGetValue(internalPath.ToLower(), out directoryIdx))
             {
                 foreach (EntryInfo entry in _directoryList[directoryIdx])
                 {
@@ -161,10 +157,6 @@ namespace Zalrezo.MainMonitor.Zip
                         entryNames.Add(entry.Name);
                     }
                 }
-            }
-            else
-            {
-                throw new DirectoryNotFoundException(internalPath);
             }
             return entryNames.ToArray();
         }

@@ -86,7 +86,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 
         public override bool EntryExists(string internalPath)
         {
-            return _entryMap.ContainsKey(internalPath.ToLower());
+            return internalPath != null && _entryMap.ContainsKey(internalPath.ToLower());
         }
 
         public override DateTime GetEntryLastWriteTime(string internalPath)
@@ -147,16 +147,13 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
                 //init MemStream...
                 return new AlsarenMemStream(buffer, internalPath);
             }
-            else
-            {
-                throw new FileNotFoundException(internalPath);
-            }
+            return null;
         }
 
         private ZipArchiveEntry FindEntry(string internalPath)
         {
             int entryIdx;
-            if (_entryMap.TryGetValue(internalPath.ToLower(), out entryIdx))
+            if (internalPath != null && _entryMap.TryGetValue(internalPath.ToLower(), out entryIdx))
             {
                 ZipArchiveEntry e = _entryList[entryIdx];
                 return e;
