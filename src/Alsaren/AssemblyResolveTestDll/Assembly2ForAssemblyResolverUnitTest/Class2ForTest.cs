@@ -1,0 +1,10 @@
+namespace Assembly2ForAssemblyResolverUnitTest
+{
+    public class Class2ForTest
+    {
+        public string Hello()
+        {
+            return "Hello";
+        }
+    }
+}
