@@ -147,8 +147,9 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         internal TestDirectoryRestorer(string path)
         {
             // Trimming the separator matters because GetDirectoryName of a path ending in a
-            // separator returns the folder itself, not its parent.
-            this._path = path.TrimEnd(Path.DirectorySeparatorChar);
+            // separator returns the folder itself, not its parent. Under Mono with MONO_IOMAP the
+            // rows' trailing '\' is the alternate separator, so both are trimmed.
+            this._path = path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             this._exist = Directory.Exists(this._path);
 
             if (this._exist)
