@@ -44,8 +44,11 @@ namespace Zalrezo.MainMonitor.AssemblyResolve
                 {
                     return;
                 }
-                ConfigurationManager.RefreshSection("appSettings");
-                var zipFileName = Util.AppSettings("LibsZipFileName", string.Empty);
+                // Read from the file itself: the packer may have written it after the program
+                // started.
+                var configFile = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+                var setting = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None).AppSettings.Settings["LibsZipFileName"];
+                var zipFileName = setting?.Value ?? string.Empty;
                 var zipPath = Path.Combine(ServiceManager.RootPath, zipFileName);
                 if (zipFileName.Length == 0 || !File.Exists(zipPath))
                 {
