@@ -68,6 +68,7 @@ namespace Alsaren.MsTest.ZipTest
         [TestMethod]
         public void ReadThroughServesArchiveAndDiskTest()
         {
+            File.WriteAllText(Path.Combine(_root, "measure", "ABD", "Old.xml.xml"), "<Old />");
             new AlsarenZipDotNetZipLib().CompressZips(_config, _root);
             AlsarenIO.Initialize(new AlsarenZipDotNetZipLib(_config, _root));
             var abd = Path.Combine(_root, "measure", "ABD");
@@ -80,6 +81,7 @@ namespace Alsaren.MsTest.ZipTest
             Assert.IsTrue(AlsarenDirectory.Exists(abd));
             CollectionAssert.AreEqual(new[] { Path.Combine(abd, "Abd.xml") }, AlsarenDirectory.GetFiles(abd, "A?d.*", SearchOption.AllDirectories));
             CollectionAssert.AreEqual(new string[0], AlsarenDirectory.GetFiles(abd, "*.ini", SearchOption.TopDirectoryOnly));
+            CollectionAssert.AreEquivalent(new[] { Path.Combine(abd, "Abd.xml"), Path.Combine(abd, "Old.xml.xml") }, AlsarenDirectory.GetFiles(abd, "*.xml", SearchOption.TopDirectoryOnly));
             Assert.ThrowsException<FileNotFoundException>(() => AlsarenFile.ReadAllText(Path.Combine(abd, "Missing.xml")));
             Assert.ThrowsException<DirectoryNotFoundException>(() => AlsarenDirectory.GetFiles(Path.Combine(abd, "Missing"), "*", SearchOption.TopDirectoryOnly));
 

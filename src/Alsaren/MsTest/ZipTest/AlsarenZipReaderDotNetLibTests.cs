@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using Alsaren.Infrastructure;
 using Zalrezo.MainMonitor.Zip;
 using Zalrezo.MainMonitor.Zip.DotNetZipLib;
@@ -79,6 +80,25 @@ namespace Alsaren.MsTest.ZipTest
             // A separate stream on the same archive, opened when MSTest enumerates the data, so
             // this depends on Initialize having created the file first.
             yield return new object[] { File.OpenRead(_zipFilePath) };
+        }
+
+        [TestMethod]
+        public void FoldersWithoutEntriesAreListedTest()
+        {
+            // Many zip tools write only file entries, leaving the folders implied by the names.
+            var stream = new MemoryStream();
+            using (var archive = new ZipArchive(stream, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("a/b/c.txt").Open()))
+            {
+                writer.Write("c");
+            }
+            stream.Position = 0;
+            using (var zipReader = new AlsarenZipReader(stream))
+            {
+                Assert.IsTrue(zipReader.EntryExists("a/b/"));
+                CollectionAssert.AreEqual(new[] { "a/b/" }, zipReader.GetDirectories("a/", SearchOption.TopDirectoryOnly));
+                CollectionAssert.AreEqual(new[] { "a/b/c.txt" }, zipReader.GetFiles("a/", SearchOption.AllDirectories));
+            }
         }
     }
 }

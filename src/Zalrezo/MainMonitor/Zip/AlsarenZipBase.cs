@@ -630,9 +630,9 @@ namespace Zalrezo.MainMonitor.Zip
 
         /// <summary>
         /// Wildcard match where "*" is any run of characters and "?" exactly one, case-insensitive.
-        /// The text before the first "*" must match at the start, each later piece is found
-        /// greedily at its first match, and nothing may be left over. For example, "a*.txt" against
-        /// "ab.txt" leaves "b.txt", finds ".txt", and ends empty.
+        /// The text before the first "*" must match at the start, each middle piece is found
+        /// greedily at its first match, and the last piece must match at the end. For example,
+        /// "a*.txt" against "ab.txt.txt" leaves "b.txt.txt" and matches ".txt" at its end.
         /// </summary>
         private bool IsMatch(string name, string searchPattern)
         {
@@ -646,6 +646,11 @@ namespace Zalrezo.MainMonitor.Zip
                     if (!IsMatchPatternItem(realPart, patternItem))
                         return false;
                     realPart = realPart.Substring(patternItem.Length, realPart.Length - patternItem.Length);
+                }
+                else if (i == patternItems.Length - 1)
+                {
+                    var start = realPart.Length - patternItem.Length;
+                    return start >= 0 && IsMatchPatternItem(realPart.Substring(start), patternItem);
                 }
                 else
                 {

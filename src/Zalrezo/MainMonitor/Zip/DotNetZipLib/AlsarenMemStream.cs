@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 
 namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 {
@@ -12,7 +13,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
             : base(buffer, writable: false)
         {
             _debugInfo = debugInfo;
-            _allocCounter++;
+            Interlocked.Increment(ref _allocCounter);
             Alsaren.Infrastructure.Logger.ForceWriteLineIf(_logIt, "AlsarenMemStream({0}).ctor", new object[] { _debugInfo });
         }
 
@@ -26,7 +27,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
                 {
                     Alsaren.Infrastructure.Logger.ForceWriteLine("AlsarenMemStream({0}).Dispose. Total:{1}", _debugInfo, _allocCounter);
                 }
-                _allocCounter--;
+                Interlocked.Decrement(ref _allocCounter);
             }
         }
     }

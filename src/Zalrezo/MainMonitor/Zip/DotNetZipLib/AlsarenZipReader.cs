@@ -34,11 +34,9 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
         {
             // init 'file map'
             int entryIndex = 0;
-            int directoryIndex = 0;
             List<EntryInfo> rootEntryInfoList = new List<EntryInfo>();
             _directoryList.Add(rootEntryInfoList);
-            _directoryMap.Add(string.Empty, directoryIndex);
-            ++directoryIndex;
+            _directoryMap.Add(string.Empty, 0);
 
             foreach (ZipArchiveEntry entry in _zipArchive.Entries)
             {
@@ -50,24 +48,46 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
                 bool isDirectory = IsDirectory(entry);
                 if (isDirectory)
                 {
+                    // A folder already added for an entry inside it is listed in its parent.
+                    if (_directoryMap.ContainsKey(lowerIndex))
+                    {
+                        continue;
+                    }
                     _directoryList.Add(new List<EntryInfo>());
-                    _directoryMap.Add(lowerIndex, directoryIndex);
-                    ++directoryIndex;
+                    _directoryMap.Add(lowerIndex, _directoryList.Count - 1);
                 }
                 string parentEntryName;
                 if (TryGetParentName(entry.FullName, isDirectory, out parentEntryName))
                 {
-                    int parentEntryIndex;
-                    if (_directoryMap.TryGetValue(parentEntryName.ToLower(), out parentEntryIndex))
-                    {
-                        _directoryList[parentEntryIndex].Add(new EntryInfo(entry.FullName, isDirectory, !isDirectory));
-                    }
+                    int parentEntryIndex = GetDirectoryIndex(parentEntryName, rootEntryInfoList);
+                    _directoryList[parentEntryIndex].Add(new EntryInfo(entry.FullName, isDirectory, !isDirectory));
                 }
                 else
                 {
                     rootEntryInfoList.Add(new EntryInfo(entry.FullName, isDirectory, !isDirectory));
                 }
             }
+        }
+
+        /// <summary>
+        /// A folder that has no entry of its own, as many zip tools write, is added with its
+        /// missing parents when an entry inside it is met.
+        /// </summary>
+        private int GetDirectoryIndex(string directoryName, List<EntryInfo> rootEntryInfoList)
+        {
+            int directoryIndex;
+            if (!_directoryMap.TryGetValue(directoryName.ToLower(), out directoryIndex))
+            {
+                directoryIndex = _directoryList.Count;
+                _directoryList.Add(new List<EntryInfo>());
+                _directoryMap.Add(directoryName.ToLower(), directoryIndex);
+                string parentName;
+                var siblings = TryGetParentName(directoryName, true, out parentName)
+                    ? _directoryList[GetDirectoryIndex(parentName, rootEntryInfoList)]
+                    : rootEntryInfoList;
+                siblings.Add(new EntryInfo(directoryName, true, false));
+            }
+            return directoryIndex;
         }
 
         private bool IsDirectory(ZipArchiveEntry entry)
@@ -86,7 +106,8 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 
         public override bool EntryExists(string internalPath)
         {
-            return internalPath != null && _entryMap.ContainsKey(internalPath.ToLower());
+            return !string.IsNullOrEmpty(internalPath)
+                && (_entryMap.ContainsKey(internalPath.ToLower()) || _directoryMap.ContainsKey(internalPath.ToLower()));
         }
 
         public override DateTime GetEntryLastWriteTime(string internalPath)
