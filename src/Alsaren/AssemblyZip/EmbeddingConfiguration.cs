@@ -121,9 +121,8 @@ namespace Alsaren.AssemblyZip
             {
                 throw new ArgumentNullException("need to set XElement 'TargetAssembly'");
             }
-            // Target names may be separated by semicolons, spaces or new lines, and are then
-            // trimmed of tabs and line breaks.
-            string[] assemblys = element.Value.Trim(new[] { '\r', '\n' }).Split(new[] { ';', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // Target names may be separated by semicolons, spaces, tabs or new lines.
+            string[] assemblys = element.Value.Trim(new[] { '\r', '\n' }).Split(new[] { ';', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string name in assemblys)
             {
                 string s = name.Trim().Trim(new[] { '\r', '\n', '\t' }).Trim();
@@ -199,6 +198,11 @@ namespace Alsaren.AssemblyZip
         private void InnerLoad(XElement root)
         {
             DeleteAfterEmbedd = XmlUtil.ParseAttributeValue(root, "DeleteAfterEmbedd", false);
+            // A LibsDir already set by the caller takes precedence over the root's attribute.
+            if (string.IsNullOrEmpty(LibsDir))
+            {
+                LibsDir = XmlUtil.ParseAttributeValue(root, "LibsDir", string.Empty);
+            }
             //把每个配置项进行分拆，保存起来
             foreach (var item in root.Elements("EmbeddingConfigItem"))
             {

@@ -16,8 +16,8 @@ namespace Alsaren.AssemblyZip
             Native,
         }
         /// <summary>
-        /// Returns Unknown for files that do not start with "MZ" and for optional-header magic
-        /// values other than PE32 or PE32+, such as ROM.
+        /// Returns Unknown for files that do not start with "MZ", whose NT headers lie beyond the
+        /// first 4096 bytes, and for optional-header magic values other than PE32 or PE32+, such as ROM.
         /// </summary>
         public static PEFileTypeEnum GetPEFileType(string file)
         {
@@ -37,9 +37,10 @@ namespace Alsaren.AssemblyZip
                 IntPtr mem = Marshal.AllocHGlobal(headSize);
                 Marshal.Copy(bytes, 0, mem, headSize);
                 IMAGE_DOS_HEADER dosHeader = Marshal.PtrToStructure<IMAGE_DOS_HEADER>(mem);
-                //get nt header
+                //get nt header; one that does not lie within the bytes read leaves the type Unknown
+                bool inBuffer = dosHeader.e_lfanew >= 0 && dosHeader.e_lfanew <= headSize - 24 - Marshal.SizeOf<IMAGE_OPTIONAL_HEADER64>();
                 IntPtr ntPtr = IntPtr.Add(mem, dosHeader.e_lfanew + 24);
-                Int16 optionHeaderFlag = Marshal.ReadInt16(ntPtr);
+                Int16 optionHeaderFlag = inBuffer ? Marshal.ReadInt16(ntPtr) : (short)0;
                 if (optionHeaderFlag == (int)OptionalHeaderMagicEnum.x64)//x64
                 {
                     IMAGE_OPTIONAL_HEADER64 optionHeader = Marshal.PtrToStructure<IMAGE_OPTIONAL_HEADER64>(ntPtr);

@@ -60,6 +60,21 @@ namespace Alsaren.MsTest.AssemblyZip
         }
 
         [TestMethod]
+        public void LoadTakesRootLibsDirAndTargetsPerLineTest()
+        {
+            File.WriteAllText(Path.Combine(_dir, "App.exe"), "");
+            File.WriteAllText(Path.Combine(_dir, "Tool.exe"), "");
+            var config = Path.Combine(_dir, "embedding.xml");
+            File.WriteAllText(config, "<Embedding LibsDir=\"" + _dir + "\"><EmbeddingConfigItem>" +
+                "<TargetAssembly>\n\tApp.exe\n\tTool.exe\n</TargetAssembly></EmbeddingConfigItem></Embedding>");
+            var configuration = new EmbeddingConfiguration();
+
+            configuration.Load(config);
+
+            CollectionAssert.AreEqual(new[] { Path.Combine(_dir, "App.exe"), Path.Combine(_dir, "Tool.exe") }, configuration.EmbeddingConfigItems[0].TargetAssembly);
+        }
+
+        [TestMethod]
         public void MainRejectsBadArgumentsTest()
         {
             Assert.AreEqual(1, Program.Main(new string[0]));
@@ -80,10 +95,13 @@ namespace Alsaren.MsTest.AssemblyZip
             File.WriteAllBytes(native, bytes);
             var text = Path.Combine(_dir, "Text.dll");
             File.WriteAllText(text, "not a PE file");
+            var mz = Path.Combine(_dir, "Mz.dll");
+            File.WriteAllText(mz, "MZ" + new string('a', 100));
 
             Assert.AreEqual(PEHelper.PEFileTypeEnum.DotNet, PEHelper.GetPEFileType(dotNet));
             Assert.AreEqual(PEHelper.PEFileTypeEnum.Native, PEHelper.GetPEFileType(native));
             Assert.AreEqual(PEHelper.PEFileTypeEnum.Unknown, PEHelper.GetPEFileType(text));
+            Assert.AreEqual(PEHelper.PEFileTypeEnum.Unknown, PEHelper.GetPEFileType(mz));
         }
     }
 }
