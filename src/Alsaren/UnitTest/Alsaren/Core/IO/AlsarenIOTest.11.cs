@@ -174,9 +174,11 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
             }
             else
             {
-                // Deleting a folder that was absent and never created throws
-                // DirectoryNotFoundException.
-                Directory.Delete(this._path, recursive: true);
+                // A folder that was absent is deleted if the test created it.
+                if (Directory.Exists(this._path))
+                {
+                    Directory.Delete(this._path, recursive: true);
+                }
             }
         }
     }

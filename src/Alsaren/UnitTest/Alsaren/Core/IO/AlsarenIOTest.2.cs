@@ -222,12 +222,14 @@ of the previous implementation. ")]
                     {
                         System.IO.File.Copy(expectedSoucePath, expectedDestPath);
                     });
-                // The overwrite copy replaces an existing sample file, and it is not restored
-                // afterwards. Any later row that reads this destination sees the source's contents
-                // from here on.
-                AlsarenFile.Copy(soucePath, destPath, true);
-                System.IO.File.Copy(expectedSoucePath, expectedDestPath, true);
-                CollectionAssert.AreEqual(System.IO.File.ReadAllLines(destPath), System.IO.File.ReadAllLines(expectedDestPath));
+                // The overwrite copy replaces an existing sample file, which is restored afterwards.
+                using (new TestFileRestorer(destPath)) {
+                    using (new TestFileRestorer(expectedDestPath)) {
+                        AlsarenFile.Copy(soucePath, destPath, true);
+                        System.IO.File.Copy(expectedSoucePath, expectedDestPath, true);
+                        CollectionAssert.AreEqual(System.IO.File.ReadAllLines(destPath), System.IO.File.ReadAllLines(expectedDestPath));
+                    }
+                }
                 return;
             }
             // In this branch the destination does not exist, so the copy without overwrite has to

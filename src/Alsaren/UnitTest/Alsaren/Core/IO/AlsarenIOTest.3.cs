@@ -510,7 +510,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         public void DirectoryExistsTest(string path)
         {
             // Null and empty paths are not split off here as in the other tests, so both data rows
-            // reach ToAbsolutePath and Exists. The test only requires that the two lookups agree.
+            // reach ToAbsolutePath and Exists, and must agree with Directory.Exists.
             string originalFullPath = ToAbsolutePath(RootPath, path);
 
             // 預期結果的位置不變(來自 Git)
@@ -519,10 +519,9 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
             // 實際執行
             bool expectedResult = AlsarenDirectory.Exists(originalFullPath);
 
-            // The same existence check runs against the expected-result tree. The two trees must
-            // hold the same folders for the "0" data rows to agree as missing and the others as
-            // present.
-            bool originalResult = AlsarenDirectory.Exists(expectedResultFullPath);
+            // System.IO's check runs against the expected-result tree. The two trees must hold the
+            // same folders for the "0" data rows to agree as missing and the others as present.
+            bool originalResult = Directory.Exists(expectedResultFullPath);
 
             // 驗證兩者相同
             Assert.AreEqual(expectedResult, originalResult);

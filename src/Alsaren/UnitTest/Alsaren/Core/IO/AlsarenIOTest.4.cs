@@ -217,7 +217,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                     .ToArray();
                 CollectionAssert.AreEquivalent(actualResult, expectedResult);
 
-                AlsarenDirectory
+                actualResult = AlsarenDirectory
                     .GetFileSystemEntries(fullPath, string.Empty)
                     .Select(x => TrimRoot(x, RootPath))
                     .ToArray();
@@ -225,6 +225,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                     .GetFileSystemEntries(expectedResultFullPath, string.Empty)
                     .Select(x => TrimRoot(x, ExpectedResultRootPath))
                     .ToArray();
+                CollectionAssert.AreEquivalent(actualResult, expectedResult);
 
                 // With AllDirectories, a folder whose name matches the pattern is listed alongside
                 // matching files at every depth.
@@ -248,7 +249,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                     .ToArray();
                 CollectionAssert.AreEquivalent(actualResult, expectedResult);
 
-                AlsarenDirectory
+                actualResult = AlsarenDirectory
                     .GetFileSystemEntries(fullPath, string.Empty, SearchOption.AllDirectories)
                     .Select(x => TrimRoot(x, RootPath))
                     .ToArray();
@@ -256,6 +257,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                     .GetFileSystemEntries(expectedResultFullPath, string.Empty, SearchOption.AllDirectories)
                     .Select(x => TrimRoot(x, ExpectedResultRootPath))
                     .ToArray();
+                CollectionAssert.AreEquivalent(actualResult, expectedResult);
 
                 // The pattern is validated for null after the directory is found, in both
                 // overloads.

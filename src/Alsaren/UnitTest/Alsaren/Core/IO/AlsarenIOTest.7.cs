@@ -95,12 +95,15 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                 Assert.ThrowsException<IOException>(() => alsarenSouce.CopyTo(destPath, false));
                 Assert.ThrowsException<IOException>(() => netSouce.CopyTo(expectedDestPath));
 
-                // Overwriting an existing destination is the only copy this branch keeps. The row
-                // returns without deleting, because the destination was already there before the
-                // test ran.
-                alsarenSouce.CopyTo(destPath, true);
-                netSouce.CopyTo(expectedDestPath, true);
-                CollectionAssert.AreEqual(File.ReadAllLines(destPath), File.ReadAllLines(expectedDestPath));
+                // Overwriting an existing destination replaces a sample file, which is restored
+                // afterwards.
+                using (new TestFileRestorer(destPath))
+                using (new TestFileRestorer(expectedDestPath))
+                {
+                    alsarenSouce.CopyTo(destPath, true);
+                    netSouce.CopyTo(expectedDestPath, true);
+                    CollectionAssert.AreEqual(File.ReadAllLines(destPath), File.ReadAllLines(expectedDestPath));
+                }
                 return;
             }
 

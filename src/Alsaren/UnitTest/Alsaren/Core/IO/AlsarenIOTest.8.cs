@@ -512,9 +512,9 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
             if (!subDirectoryExists)
             {
                 // Remove only what CreateSubdirectory added, so a subfolder that was already there
-                // stays for other tests. Only the Alsaren tree is cleaned up here; the folder
-                // created under the expected root is left in place.
+                // stays for other tests. Both trees are cleaned up, so they still mirror each other.
                 Directory.Delete(subDirectoryPath);
+                Directory.Delete(Path.Combine(absolutePathExpected, subDirectory));
             }
 
             if (!pathExists)
@@ -523,6 +523,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                 // only when it was absent before, and only after the subfolder is gone, because
                 // Directory.Delete without recursion fails on a non-empty folder.
                 Directory.Delete(absolutePath);
+                Directory.Delete(absolutePathExpected);
             }
         }
         #endregion
