@@ -10,7 +10,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
   public partial class AlsarenIOTest
   {
     /// <summary>
-    /// Set by InitializePath from ServiceManager.RootPath and Shipped (declared in AlsarenIOTest.10.cs).
+    /// Set by InitializePath from ServiceManager.RootPath and Shipped (declared in AlsarenIOTest.XmlAndStreams.cs).
     /// </summary>
     protected static string EtcPath;
     protected static string RootPath;
