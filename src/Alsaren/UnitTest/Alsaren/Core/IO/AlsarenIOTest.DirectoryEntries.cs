@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using static Alsaren.UnitTest.Helper.FileHelper;
 
 namespace Alsaren.UnitTest.Alsaren.Core.IO
 {

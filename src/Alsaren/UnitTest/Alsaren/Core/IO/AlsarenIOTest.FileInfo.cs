@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using MsTestDataSourceDefinition;
 
 namespace Alsaren.UnitTest.Alsaren.Core.IO
 {
