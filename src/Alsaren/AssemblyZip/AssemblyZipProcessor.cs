@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Zalrezo.MainMonitor.Zip;
@@ -16,8 +15,8 @@ namespace Alsaren.AssemblyZip
     public class AssemblyZipProcessor : IDisposable
     {
         private EmbeddingConfigItem _embeddingConfig;
-        private IAlsarenZipWriter _zipWriter;
-        private EmbeddedConfig _emdeddConfig;
+        private AlsarenZipWriter _zipWriter;
+        private EmbeddedConfig _embeddedConfig;
         private readonly IAlsarenCryptor _cryptor;
 
         public EmbeddingConfigItem Config
@@ -28,7 +27,7 @@ namespace Alsaren.AssemblyZip
 
         public AssemblyZipProcessor()
         {
-            _emdeddConfig = new EmbeddedConfig();
+            _embeddedConfig = new EmbeddedConfig();
             _cryptor = new AlsarenCryptor();
         }
 
@@ -44,7 +43,6 @@ namespace Alsaren.AssemblyZip
         /// </summary>
         public void Merge()
         {
-            var sw = Stopwatch.StartNew();
             if (_embeddingConfig == null)
             {
                 throw new Exception("you need set Config first");
@@ -68,8 +66,7 @@ namespace Alsaren.AssemblyZip
         {
             // The archive is first written unencrypted to a ".tmp" file beside the final one.
             string path = Path.Combine(_embeddingConfig.LibsDir, _embeddingConfig.ZipFileName) + ".tmp";
-            var level = AlsarenZipCompressionLevel.Best; // default
-            _zipWriter = new AlsarenZipWriter(path, level);
+            _zipWriter = new AlsarenZipWriter(path, AlsarenZipCompressionLevel.Best);
         }
 
         private void AddZipFileNameToAppSettings()
@@ -93,9 +90,9 @@ namespace Alsaren.AssemblyZip
 
         private void ZipResource()
         {
-            Zip(_embeddingConfig.NetAssemblies, _emdeddConfig.NetAssemblies);
-            Zip(_embeddingConfig.UnmanagedAssemblies, _emdeddConfig.UnmanagedAssemblies);
-            Zip(_embeddingConfig.PreloadDlls, _emdeddConfig.PreloadDlls);
+            Zip(_embeddingConfig.NetAssemblies, _embeddedConfig.NetAssemblies);
+            Zip(_embeddingConfig.UnmanagedAssemblies, _embeddedConfig.UnmanagedAssemblies);
+            Zip(_embeddingConfig.PreloadDlls, _embeddedConfig.PreloadDlls);
         }
 
         private void Zip(List<EmbeddingItem> importItems, List<EmbeddedItem> exportItems)
@@ -140,10 +137,10 @@ namespace Alsaren.AssemblyZip
             var configResourceName = "embeddconfig.xml";
             using (MemoryStream stream = new MemoryStream())
             {
-                _emdeddConfig.Save(stream);
+                _embeddedConfig.Save(stream);
                 // The stream must be rewound after saving or the writer would copy nothing.
                 stream.Position = 0;
-                (_zipWriter as AlsarenZipWriter).AddStream(configResourceName, stream);
+                _zipWriter.AddStream(configResourceName, stream);
             }
 
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
-using static System.IO.File;
 namespace Alsaren.AssemblyZip
 {
     /// <summary>

@@ -15,13 +15,12 @@ namespace Alsaren.AssemblyZip
         public static EmbeddingItem Load(XElement element)
         {
             EmbeddingItem item = new EmbeddingItem();
-            var attribte = element.Attribute("Path");
-            if (attribte == null)
+            var attribute = element.Attribute("Path");
+            if (attribute == null)
             {
                 throw new ArgumentException("Item attribute path must be set ");
             }
-            string value = attribte.Value;
-            item.Path = value;
+            item.Path = attribute.Value;
             return item;
         }
     }
@@ -122,13 +121,13 @@ namespace Alsaren.AssemblyZip
                 throw new ArgumentNullException("need to set XElement 'TargetAssembly'");
             }
             // Target names may be separated by semicolons, spaces, tabs or new lines.
-            string[] assemblys = element.Value.Trim(new[] { '\r', '\n' }).Split(new[] { ';', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string name in assemblys)
+            string[] names = element.Value.Trim(new[] { '\r', '\n' }).Split(new[] { ';', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string name in names)
             {
-                string s = name.Trim().Trim(new[] { '\r', '\n', '\t' }).Trim();
-                if (!string.IsNullOrEmpty(s))
+                string fileName = name.Trim().Trim(new[] { '\r', '\n', '\t' }).Trim();
+                if (!string.IsNullOrEmpty(fileName))
                 {
-                    string path = System.IO.Path.Combine(LibsDir, s);
+                    string path = System.IO.Path.Combine(LibsDir, fileName);
                     //这里使用的是dll的绝对路径，而不是只有文件名
                     if (File.Exists(path))
                     {
@@ -148,25 +147,25 @@ namespace Alsaren.AssemblyZip
             foreach (var item in element.Elements())
             {
                 bool result = true;
-                EmbeddingItem embedding_item = EmbeddingItem.Load(item);
-                string fullPath = embedding_item.Path;
+                EmbeddingItem embeddingItem = EmbeddingItem.Load(item);
+                string fullPath = embeddingItem.Path;
                 // An absolute or working-directory path is tried first, then the path relative to
                 // LibsDir; items found in neither place are silently skipped.
                 if (!File.Exists(fullPath))
                 {
-                    fullPath = Path.Combine(LibsDir, embedding_item.Path);
+                    fullPath = Path.Combine(LibsDir, embeddingItem.Path);
                     if (!File.Exists(fullPath))
                     {
                         result = false;
                     }
                     else
                     {
-                        embedding_item.Path = fullPath;
+                        embeddingItem.Path = fullPath;
                     }
                 }
                 if (result)
                 {
-                    collection.Add(embedding_item);
+                    collection.Add(embeddingItem);
                 }
             }
         }
@@ -174,13 +173,13 @@ namespace Alsaren.AssemblyZip
 
     public class EmbeddingConfiguration
     {
-        //Root attirbute
+        //Root attribute
         public bool DeleteAfterEmbedd { get; set; }
 
         //Elements
         public List<EmbeddingConfigItem> EmbeddingConfigItems { get; }
 
-        //Root attirbute
+        //Root attribute
         public string LibsDir { get; set; }
 
         public EmbeddingConfiguration()

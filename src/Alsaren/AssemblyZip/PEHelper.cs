@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using static System.IO.File;
-using M = System.Runtime.CompilerServices.MethodImplAttribute;
-using MT = System.Runtime.CompilerServices.MethodImplOptions;
 
 namespace Alsaren.AssemblyZip
 {

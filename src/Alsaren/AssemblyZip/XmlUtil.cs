@@ -32,10 +32,10 @@ namespace Alsaren.AssemblyZip
         /// </summary>
         public static string ParseAttributeValue(XElement element, string id, string defaultValue = null)
         {
-            XAttribute at = element.Attribute(id);
-            if (at != null)
+            XAttribute attribute = element.Attribute(id);
+            if (attribute != null)
             {
-                return at.Value;
+                return attribute.Value;
             }
             else
             {
