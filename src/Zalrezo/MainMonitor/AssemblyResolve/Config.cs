@@ -15,15 +15,15 @@ namespace Zalrezo.MainMonitor.AssemblyResolve
         {
             var nameAttr = element.Attribute("Name");
             var resourceNameAttr = element.Attribute("ResourceName");
-            var crc = element.Attribute("Checksum");
+            var checksumAttr = element.Attribute("Checksum");
             string name = nameAttr == null ? null : nameAttr.Value;
-            string rn = resourceNameAttr == null ? null : resourceNameAttr.Value;
-            string checksum = crc == null ? null : crc.Value;
-            if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(rn) || string.IsNullOrEmpty(checksum))
+            string resourceName = resourceNameAttr == null ? null : resourceNameAttr.Value;
+            string checksum = checksumAttr == null ? null : checksumAttr.Value;
+            if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(resourceName) || string.IsNullOrEmpty(checksum))
             {
                 return null;
             }
-            return new EmbeddItem() { Name = name, ResourceName = rn, Checksum = checksum };
+            return new EmbeddItem() { Name = name, ResourceName = resourceName, Checksum = checksum };
         }
     }
 

@@ -1,15 +1,13 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
-using Alsaren.Core;
 
 namespace Zalrezo.MainMonitor.Zip
 {
     public class AlsarenCryptor : IAlsarenCryptor
     {
         private readonly byte[] _key;
-        private readonly byte[] _seeds;
+        private readonly byte[] _iv;
 
         public AlsarenCryptor()
         {
@@ -25,7 +23,7 @@ namespace Zalrezo.MainMonitor.Zip
                 0x88
             };
 
-            this._seeds = new byte[]
+            this._iv = new byte[]
             {
                 0x12,
                 0x34,
@@ -42,7 +40,7 @@ namespace Zalrezo.MainMonitor.Zip
         {
             if (stream == null)
             {
-                throw new ArgumentNullException($"{nameof(stream)}");
+                throw new ArgumentNullException(nameof(stream));
             }
 
             DESCryptoServiceProvider serviceProvider = null;
@@ -50,7 +48,7 @@ namespace Zalrezo.MainMonitor.Zip
             try
             {
                 serviceProvider = new DESCryptoServiceProvider();
-                decryptor = serviceProvider.CreateDecryptor(this._key, this._seeds);
+                decryptor = serviceProvider.CreateDecryptor(this._key, this._iv);
                 // Decrypted whole into memory, like Encrypt, so the result can seek and tell its
                 // length; the source stream is closed.
                 var decryptedStream = new MemoryStream();
@@ -79,7 +77,7 @@ namespace Zalrezo.MainMonitor.Zip
         {
             if (stream == null)
             {
-                throw new ArgumentNullException($"{nameof(stream)}");
+                throw new ArgumentNullException(nameof(stream));
             }
 
             Stream encryptedStream = null;
@@ -89,7 +87,7 @@ namespace Zalrezo.MainMonitor.Zip
                 using (var provider = new DESCryptoServiceProvider())
                 {
                     using (var encryptor =
-                        provider.CreateEncryptor(this._key, this._seeds))
+                        provider.CreateEncryptor(this._key, this._iv))
                     {
                         using (var tempStream = new MemoryStream())
                         {
@@ -122,20 +120,20 @@ namespace Zalrezo.MainMonitor.Zip
         {
             if (stream == null)
             {
-                throw new ArgumentNullException($"{nameof(stream)}");
+                throw new ArgumentNullException(nameof(stream));
             }
 
-            IDisposable disposable = null;
+            ICryptoTransform encryptor = null;
             try
             {
-                disposable = new DESCryptoServiceProvider().CreateEncryptor(this._key, this._seeds);
-                return new CryptoStream(stream, disposable as ICryptoTransform, CryptoStreamMode.Write);
+                encryptor = new DESCryptoServiceProvider().CreateEncryptor(this._key, this._iv);
+                return new CryptoStream(stream, encryptor, CryptoStreamMode.Write);
             }
             catch (Exception ex)
             {
-                if (disposable != null)
+                if (encryptor != null)
                 {
-                    disposable.Dispose();
+                    encryptor.Dispose();
                 }
                 throw new IOException(string.Format("Failed to Encrypt ex:{0}", ex.Message));
             }

@@ -591,7 +591,7 @@ namespace Zalrezo.MainMonitor.Zip
         {
             if (File.Exists(path) || Directory.Exists(path))
                 return File.GetLastWriteTimeUtc(path);
-            return this.ZipGetEntryLastWriteTime(path).ToUniversalTime();
+            return ZipGetEntryLastWriteTime(path).ToUniversalTime();
         }
 
         private List<string> GetZipDirectories(string path, string searchPattern, SearchOption searchOption)

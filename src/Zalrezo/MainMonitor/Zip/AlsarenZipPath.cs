@@ -14,12 +14,11 @@ namespace Zalrezo.MainMonitor.Zip
         internal static string GetFullPath(string path)
         {
             var fullPath = System.IO.Path.GetFullPath(path);
-            var trimedFullPath = fullPath.TrimEnd(System.IO.Path.DirectorySeparatorChar);
-            return trimedFullPath;
+            return fullPath.TrimEnd(System.IO.Path.DirectorySeparatorChar);
         }
 
         /// <summary>
-        /// '/' is used as the dilimiter in 'internal path'. It's more user-friendly.
+        /// '/' is used as the delimiter in 'internal path'. It's more user-friendly.
         /// </summary>
         /// <param name="fullPath"></param>
         /// <param name="fullRoot"></param>
@@ -52,8 +51,7 @@ namespace Zalrezo.MainMonitor.Zip
         {
             var fixedInternalPath = internalPath.Replace('/', System.IO.Path.DirectorySeparatorChar);
             var full = System.IO.Path.Combine(fullRoot, fixedInternalPath);
-            var trimEnded = full.TrimEnd(System.IO.Path.DirectorySeparatorChar);
-            return trimEnded;
+            return full.TrimEnd(System.IO.Path.DirectorySeparatorChar);
         }
     }
 }

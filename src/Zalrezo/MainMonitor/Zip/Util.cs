@@ -1,10 +1,8 @@
 using System;
 using System.Configuration;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
-using System.Windows;
 
 
 namespace Zalrezo.MainMonitor.Zip
@@ -26,9 +24,7 @@ namespace Zalrezo.MainMonitor.Zip
                     return System.Environment.CurrentDirectory;
                 }
 
-                string rootPath = string.Empty;
-
-                rootPath = AppSettings("MainModulePath", string.Empty);
+                string rootPath = AppSettings("MainModulePath", string.Empty);
 				if (string.IsNullOrEmpty(rootPath))
 				{
 					return System.AppDomain.CurrentDomain.BaseDirectory;

@@ -40,21 +40,21 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 
             foreach (ZipArchiveEntry entry in _zipArchive.Entries)
             {
-                string lowerIndex = entry.FullName.ToLower();
+                string lowerName = entry.FullName.ToLower();
                 _entryList.Add(entry);
-                _entryMap.Add(lowerIndex, entryIndex);
+                _entryMap.Add(lowerName, entryIndex);
                 ++entryIndex;
 
                 bool isDirectory = IsDirectory(entry);
                 if (isDirectory)
                 {
                     // A folder already added for an entry inside it is listed in its parent.
-                    if (_directoryMap.ContainsKey(lowerIndex))
+                    if (_directoryMap.ContainsKey(lowerName))
                     {
                         continue;
                     }
                     _directoryList.Add(new List<EntryInfo>());
-                    _directoryMap.Add(lowerIndex, _directoryList.Count - 1);
+                    _directoryMap.Add(lowerName, _directoryList.Count - 1);
                 }
                 string parentEntryName;
                 if (TryGetParentName(entry.FullName, isDirectory, out parentEntryName))
@@ -115,8 +115,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
             ZipArchiveEntry entry = FindEntry(internalPath);
             if (entry == null)
             {
-                DateTime localDateTime = DateTime.MinValue;
-                return DateTime.FromFileTimeUtc(localDateTime.Ticks);
+                return DateTime.FromFileTimeUtc(DateTime.MinValue.Ticks);
             }
             else
             {
@@ -176,8 +175,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
             int entryIdx;
             if (internalPath != null && _entryMap.TryGetValue(internalPath.ToLower(), out entryIdx))
             {
-                ZipArchiveEntry e = _entryList[entryIdx];
-                return e;
+                return _entryList[entryIdx];
             }
             return null;
         }

@@ -8,7 +8,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 {
     internal class AlsarenZipWriter : IAlsarenZipWriter, IDisposable
     {
-        private readonly CompressionLevel _compressionlevel;
+        private readonly CompressionLevel _compressionLevel;
         private readonly ZipArchive _zipArchive;
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
 
             var stream = new FileStream(zipFile, FileMode.Create, FileAccess.ReadWrite);
             this._zipArchive = new ZipArchive(stream, ZipArchiveMode.Update, false, Encoding.UTF8);
-            this._compressionlevel = ParseLevel(level);
+            this._compressionLevel = ParseLevel(level);
         }
 
         private CompressionLevel ParseLevel(AlsarenZipCompressionLevel level)
@@ -61,7 +61,7 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
                 return;
             }
 
-            var entry = this._zipArchive.CreateEntry(internalPath, this._compressionlevel);
+            var entry = this._zipArchive.CreateEntry(internalPath, this._compressionLevel);
             entry.LastWriteTime = EmbedEntryLastWriteTime;
         }
 
@@ -101,9 +101,9 @@ namespace Zalrezo.MainMonitor.Zip.DotNetZipLib
                 return;
             }
 
-            var e = this._zipArchive.CreateEntry(internalPath, this._compressionlevel);
-            e.LastWriteTime = EmbedEntryLastWriteTime;
-            using (var entryStream = e.Open())
+            var entry = this._zipArchive.CreateEntry(internalPath, this._compressionLevel);
+            entry.LastWriteTime = EmbedEntryLastWriteTime;
+            using (var entryStream = entry.Open())
             {
                 stream.CopyTo(entryStream);
             }
