@@ -25,7 +25,7 @@ namespace Alsaren.MsTest.ZipTest
         /// Builds the sample tree only when the folder is absent, so a folder left from an earlier
         /// run is reused as it stands and never refreshed.
         /// </summary>
-        internal static void CreateTestDiretory(string path)
+        internal static void CreateTestDirectory(string path)
         {
             if (!Directory.Exists(path))
             {

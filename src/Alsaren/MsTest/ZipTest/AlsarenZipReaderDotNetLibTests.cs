@@ -23,7 +23,7 @@ namespace Alsaren.MsTest.ZipTest
             // Both fields are set: RootPath is shared with the base class and may be overwritten
             // by another derived class, while _rootPath keeps this class's folder for cleanup.
             RootPath =  _rootPath = Path.Combine(ServiceManager.RootPath, "AlsarenZipReader_DotNetLib");
-            CreateTestDiretory(RootPath);
+            CreateTestDirectory(RootPath);
             _zipFilePath = Path.Combine(ServiceManager.RootPath, "AlsarenZipReader_DotNetLib.zip");
 
             // The writer must be compressed and disposed before the archive is opened for reading,

@@ -61,7 +61,7 @@ namespace Alsaren.MsTest.ZipTest
         [DataRow("", "TestDirectory", false)]
         [DataRow(null, null, false)]
         [DataTestMethod]
-        public void AddAddDirectoryTest(string internalPath, string path, bool expectedSuccess)
+        public void AddDirectoryTest(string internalPath, string path, bool expectedSuccess)
         {
             string zipFile = Path.Combine(RootPath, Path.GetRandomFileName() + ".zip");
             if (!string.IsNullOrEmpty(path))

@@ -29,7 +29,7 @@ namespace Alsaren.MsTest.ZipTest
             // Each test class gets its own folder under the service root, built by the reader test
             // helpers and removed on cleanup.
             _rootPath = Path.Combine(ServiceManager.RootPath, "AlsarenZipWriter_DotNetLib");
-            AlsarenZipReaderBaseTests.CreateTestDiretory(_rootPath);
+            AlsarenZipReaderBaseTests.CreateTestDirectory(_rootPath);
             _zipFilePath = Path.Combine(ServiceManager.RootPath, "AlsarenZipWriter_DotNetLib.zip");
         }
 

@@ -357,26 +357,26 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         [FilePath(@"measure\OB0", @"measure\PED")]
         [FilePath(null, @"measure\PED")]
         [FilePath("", @"measure\PED")]
-        public void AlsarenDirectoryInfoMoveToTest(string souce, string dest)
+        public void AlsarenDirectoryInfoMoveToTest(string source, string dest)
         {
             // The source is checked first. When the source is invalid, no DirectoryInfo exists yet
             // to test dest with.
-            if (souce == null)
+            if (source == null)
             {
-                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenDirectoryInfo(souce));
-                Assert.ThrowsException<ArgumentNullException>(() => new DirectoryInfo(souce));
+                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenDirectoryInfo(source));
+                Assert.ThrowsException<ArgumentNullException>(() => new DirectoryInfo(source));
                 return;
             }
 
-            if (souce == string.Empty)
+            if (source == string.Empty)
             {
-                Assert.ThrowsException<ArgumentException>(() => new AlsarenDirectoryInfo(souce));
-                Assert.ThrowsException<ArgumentException>(() => new DirectoryInfo(souce));
+                Assert.ThrowsException<ArgumentException>(() => new AlsarenDirectoryInfo(source));
+                Assert.ThrowsException<ArgumentException>(() => new DirectoryInfo(source));
                 return;
             }
 
-            string absoluteSouce = ToAbsolutePath(RootPath, souce);
-            string absoluteSouceExpected = ToAbsolutePath(ExpectedResultRootPath, souce);
+            string absoluteSouce = ToAbsolutePath(RootPath, source);
+            string absoluteSouceExpected = ToAbsolutePath(ExpectedResultRootPath, source);
             AlsarenDirectoryInfo alsarenDirectoryInfo = new AlsarenDirectoryInfo(absoluteSouce);
             DirectoryInfo directoryInfo = new DirectoryInfo(absoluteSouceExpected);
 

@@ -488,8 +488,8 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
                 // Skips the root plus the one separator after it. With a root of "C:\R" (length
                 // 4), the cut starts at index 5, so "C:\R\a\b.xml" becomes "a\b.xml". This assumes
                 // the root has no trailing separator and the full path is longer than the root.
-                int nSTIndex = fullRoot.Length + 1;
-                answer = answer.Substring(nSTIndex, answer.Length - nSTIndex);
+                int startIndex = fullRoot.Length + 1;
+                answer = answer.Substring(startIndex, answer.Length - startIndex);
             }
 
             // The result is relative to the root, so listings taken under two different roots can

@@ -301,22 +301,22 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         [FilePath("measure\\OB0", "measure\\PED")]
         [FilePath(null, "measure\\PED")]
         [FilePath("", "measure\\PED")]
-        public void DirectoryMoveTest(string souce, string dest)
+        public void DirectoryMoveTest(string source, string dest)
         {
             // A null on either side wins over an empty string on the other, so a pair such as
             // (null, "") expects ArgumentNullException and not ArgumentException; the null branch
             // must stay first.
-            if (souce == null || dest == null)
+            if (source == null || dest == null)
             {
-                Assert.ThrowsException<ArgumentNullException>(() => AlsarenDirectory.Move(souce, dest));
-                Assert.ThrowsException<ArgumentNullException>(() => Directory.Move(souce, dest));
+                Assert.ThrowsException<ArgumentNullException>(() => AlsarenDirectory.Move(source, dest));
+                Assert.ThrowsException<ArgumentNullException>(() => Directory.Move(source, dest));
 
                 return;
             }
-            else if (souce == string.Empty || dest == string.Empty)
+            else if (source == string.Empty || dest == string.Empty)
             {
-                Assert.ThrowsException<ArgumentException>(() => AlsarenDirectory.Move(souce, dest));
-                Assert.ThrowsException<ArgumentException>(() => Directory.Move(souce, dest));
+                Assert.ThrowsException<ArgumentException>(() => AlsarenDirectory.Move(source, dest));
+                Assert.ThrowsException<ArgumentException>(() => Directory.Move(source, dest));
 
                 return;
             }
@@ -324,10 +324,10 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
             // Source and destination are both rooted under the same tree, RootPath for the custom
             // layer and ExpectedResultRootPath for the library, so each move stays inside its own
             // copy and the two copies change in step.
-            var soucePath = this.ToAbsolutePath(RootPath, souce);
+            var soucePath = this.ToAbsolutePath(RootPath, source);
             var destPath = this.ToAbsolutePath(RootPath, dest);
 
-            var expectedSoucePath = this.ToAbsolutePath(ExpectedResultRootPath, souce);
+            var expectedSoucePath = this.ToAbsolutePath(ExpectedResultRootPath, source);
             var expectedDestPath = this.ToAbsolutePath(ExpectedResultRootPath, dest);
 
             // A missing source is checked before the destination, so a row with an absent source

@@ -7,7 +7,7 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
     public partial class AlsarenIOTest
     {
         /// <summary>
-        /// Each row runs the same delete against AlsarenlDirectory and against System.IO.Directory,
+        /// Each row runs the same delete against AlsarenDirectory and against System.IO.Directory,
         /// and the outcomes must match, whether that is an exception or a removed directory.
         /// </summary>
         [DataTestMethod]

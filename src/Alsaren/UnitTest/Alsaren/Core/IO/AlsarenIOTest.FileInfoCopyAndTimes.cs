@@ -31,28 +31,28 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         [FilePath(@"measure\GlobalSettings0.xml", @"measure\AutoMeasureItems.xml")]
         [FilePath(null, @"measure\AutoMeasureItems.xml")]
         [FilePath("", @"measure\AutoMeasureItems.xml")]
-        public void AlsarenFileInfoCopyToTest(string souce, string dest)
+        public void AlsarenFileInfoCopyToTest(string source, string dest)
         {
             // Null and empty sources are checked before ToAbsolutePath, because only the
             // constructors are under test here. The row must stop before any path is combined.
-            if (souce == null)
+            if (source == null)
             {
-                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenFileInfo(souce));
-                Assert.ThrowsException<ArgumentNullException>(() => new FileInfo(souce));
+                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenFileInfo(source));
+                Assert.ThrowsException<ArgumentNullException>(() => new FileInfo(source));
                 return;
             }
 
-            if (souce == string.Empty)
+            if (source == string.Empty)
             {
-                Assert.ThrowsException<ArgumentException>(() => new AlsarenFileInfo(souce));
-                Assert.ThrowsException<ArgumentException>(() => new FileInfo(souce));
+                Assert.ThrowsException<ArgumentException>(() => new AlsarenFileInfo(source));
+                Assert.ThrowsException<ArgumentException>(() => new FileInfo(source));
                 return;
             }
 
             // The source is resolved under both roots so that each object points at its own copy
             // of the same file.
-            string souceFullname = ToAbsolutePath(RootPath, souce);
-            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, souce);
+            string souceFullname = ToAbsolutePath(RootPath, source);
+            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, source);
             var alsarenSouce = new AlsarenFileInfo(souceFullname);
             var netSouce = new FileInfo(expectedSoucePath);
 
@@ -146,25 +146,25 @@ namespace Alsaren.UnitTest.Alsaren.Core.IO
         [FilePath(@"measure\GlobalSettings0.xml", @"measure\AutoMeasureItems.xml")]
         [FilePath(null, @"measure\AutoMeasureItems.xml")]
         [FilePath("", @"measure\AutoMeasureItems.xml")]
-        public void AlsarenFileInfoMoveToTest(string souce, string dest)
+        public void AlsarenFileInfoMoveToTest(string source, string dest)
         {
             // Null and empty sources are checked before any path is built, as in the copy test.
-            if (souce == null)
+            if (source == null)
             {
-                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenFileInfo(souce));
-                Assert.ThrowsException<ArgumentNullException>(() => new FileInfo(souce));
+                Assert.ThrowsException<ArgumentNullException>(() => new AlsarenFileInfo(source));
+                Assert.ThrowsException<ArgumentNullException>(() => new FileInfo(source));
                 return;
             }
 
-            if (souce == string.Empty)
+            if (source == string.Empty)
             {
-                Assert.ThrowsException<ArgumentException>(() => new AlsarenFileInfo(souce));
-                Assert.ThrowsException<ArgumentException>(() => new FileInfo(souce));
+                Assert.ThrowsException<ArgumentException>(() => new AlsarenFileInfo(source));
+                Assert.ThrowsException<ArgumentException>(() => new FileInfo(source));
                 return;
             }
 
-            string souceFullname = ToAbsolutePath(RootPath, souce);
-            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, souce);
+            string souceFullname = ToAbsolutePath(RootPath, source);
+            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, source);
             var alsarenSouce = new AlsarenFileInfo(souceFullname);
             var netSouce = new FileInfo(expectedSoucePath);
 

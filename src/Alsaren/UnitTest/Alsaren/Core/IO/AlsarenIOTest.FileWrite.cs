@@ -119,63 +119,63 @@ of the previous implementation. ")]
         [FilePath("measure\\GlobalSettings0.xml", "measure\\AutoMeasureItems.xml")]
         [FilePath(null, "measure\\AutoMeasureItems.xml")]
         [FilePath("", "measure\\AutoMeasureItems.xml")]
-        public void FileCopyTest(string souce, string dest)
+        public void FileCopyTest(string source, string dest)
         {
             // Null is checked before empty because a row such as (null, "") must expect
             // ArgumentNullException. Testing for empty first would expect ArgumentException for
             // that row instead.
-            if (souce == null || dest == null) {
+            if (source == null || dest == null) {
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                     {
                         // Both overwrite values are exercised. The argument checks have to run
                         // whether or not overwrite is set, and File.Copy has both the two-argument
                         // and the three-argument overload.
-                        AlsarenFile.Copy(souce, dest, false);
+                        AlsarenFile.Copy(source, dest, false);
                     });
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                      {
-                         System.IO.File.Copy(souce, dest);
+                         System.IO.File.Copy(source, dest);
                      });
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                      {
-                         AlsarenFile.Copy(souce, dest, true);
+                         AlsarenFile.Copy(source, dest, true);
                      });
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                      {
-                         System.IO.File.Copy(souce, dest, true);
+                         System.IO.File.Copy(source, dest, true);
                      });
                 return;
             }
-            if (souce == string.Empty || dest == string.Empty) {
+            if (source == string.Empty || dest == string.Empty) {
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                     {
-                        AlsarenFile.Copy(souce, dest, false);
+                        AlsarenFile.Copy(source, dest, false);
                     });
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                      {
-                         System.IO.File.Copy(souce, dest);
+                         System.IO.File.Copy(source, dest);
                      });
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                      {
-                         AlsarenFile.Copy(souce, dest, true);
+                         AlsarenFile.Copy(source, dest, true);
                      });
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                      {
-                         System.IO.File.Copy(souce, dest, true);
+                         System.IO.File.Copy(source, dest, true);
                      });
                 return;
             }
-            string soucePath = ToAbsolutePath(RootPath, souce);
+            string soucePath = ToAbsolutePath(RootPath, source);
             string destPath = ToAbsolutePath(RootPath, dest);
-            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, souce);
+            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, source);
             string expectedDestPath = ToAbsolutePath(ExpectedResultRootPath, dest);
             // A missing source is reported as FileNotFoundException even with overwrite set to
             // true. The destination is never reached in this case, so nothing needs to be cleaned
@@ -265,39 +265,39 @@ of the previous implementation. ")]
         [FilePath("measure\\GlobalSettings0.xml", "measure\\AutoMeasureItems.xml")]
         [FilePath(null, "measure\\AutoMeasureItems.xml")]
         [FilePath("", "measure\\AutoMeasureItems.xml")]
-        public void FileMoveTest(string souce, string dest)
+        public void FileMoveTest(string source, string dest)
         {
             // File.Move in .NET Framework 4.8 has no overwrite overload, so only one call per
             // implementation is checked here.
-            if (souce == null || dest == null) {
+            if (source == null || dest == null) {
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                      {
-                         AlsarenFile.Move(souce, dest);
+                         AlsarenFile.Move(source, dest);
                      });
                 Assert.ThrowsException<System.ArgumentNullException>(
                     () =>
                      {
-                         System.IO.File.Move(souce, dest);
+                         System.IO.File.Move(source, dest);
                      });
                 return;
             }
-            if (souce == string.Empty || dest == string.Empty) {
+            if (source == string.Empty || dest == string.Empty) {
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                     {
-                        AlsarenFile.Move(souce, dest);
+                        AlsarenFile.Move(source, dest);
                     });
                 Assert.ThrowsException<System.ArgumentException>(
                     () =>
                      {
-                         System.IO.File.Move(souce, dest);
+                         System.IO.File.Move(source, dest);
                      });
                 return;
             }
-            string soucePath = ToAbsolutePath(RootPath, souce);
+            string soucePath = ToAbsolutePath(RootPath, source);
             string destPath = ToAbsolutePath(RootPath, dest);
-            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, souce);
+            string expectedSoucePath = ToAbsolutePath(ExpectedResultRootPath, source);
             string expectedDestPath = ToAbsolutePath(ExpectedResultRootPath, dest);
             if (!AlsarenFile.Exists(soucePath)) {
                 Assert.IsFalse(System.IO.File.Exists(expectedSoucePath));
