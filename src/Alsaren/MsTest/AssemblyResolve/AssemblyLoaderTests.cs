@@ -139,14 +139,14 @@ namespace Alsaren.MsTest.AssemblyResolve
             Assert.AreEqual(expectedReturnValue, returnValue.ToString());
         }
 
-        [DynamicData(nameof(GetAssemblyResolverImplTestData), DynamicDataSourceType.Method)]
+        [DynamicData(nameof(GetAssemblyLoaderImplTestData), DynamicDataSourceType.Method)]
         [DataTestMethod]
-        public void AssemblyResolverImplTest(string assemblyPath, bool expectedIsNull)
+        public void AssemblyLoaderImplTest(string assemblyPath, bool expectedIsNull)
         {
             // The loader implementation is tried directly with file paths, with or without the
             // ".dll" suffix, in the subfolder or the root.
-            AssemblyLoaderImpl resolverImpl = new AssemblyLoaderImpl();
-            var assembly = resolverImpl.Load(assemblyPath);
+            AssemblyLoaderImpl loaderImpl = new AssemblyLoaderImpl();
+            var assembly = loaderImpl.Load(assemblyPath);
             if (expectedIsNull)
             {
                 Assert.IsNull(assembly);
@@ -156,7 +156,7 @@ namespace Alsaren.MsTest.AssemblyResolve
                 Assert.IsNotNull(assembly);
             }
         }
-        public static System.Collections.Generic.IEnumerable<object[]> GetAssemblyResolverImplTestData()
+        public static System.Collections.Generic.IEnumerable<object[]> GetAssemblyLoaderImplTestData()
         {
             var libsDir = Path.Combine(Alsaren.Infrastructure.ServiceManager.RootPath, "AssemblyResolveTest");
             yield return new object[] { Path.Combine(libsDir, "Assembly1ForAssemblyResolverUnitTest"), false };
