@@ -221,7 +221,6 @@ namespace Zalrezo.MainMonitor.Zip
         /// owns the file and the caller must dispose it.
         /// </summary>
         private Stream DecryptFile(string path, bool encrypt)
-        
         {
             FileStream fileStream = null;
             try
@@ -252,7 +251,7 @@ namespace Zalrezo.MainMonitor.Zip
                 encryptStream.CopyTo(fileStream);
             }
             encryptStream.Dispose();
-       }
+        }
 
         public void CompressZips(string configFilePath, string directoryPath)
         {
